@@ -852,3 +852,208 @@ public class EtherCATConfigConfigProcessImageOutputs
     }
   }
 }
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+public enum EtherCATConfigConfigSlavePreviousPortPort
+{
+
+  /// <remarks/>
+  A,
+
+  /// <remarks/>
+  B,
+
+  /// <remarks/>
+  C,
+
+  /// <remarks/>
+  D,
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+public enum EtherCATConfigConfigCyclicFrameCmdState
+{
+
+  /// <remarks/>
+  INIT,
+
+  /// <remarks/>
+  PREOP,
+
+  /// <remarks/>
+  SAFEOP,
+
+  /// <remarks/>
+  OP,
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(IncludeInSchema = false)]
+public enum ItemsChoiceType2
+{
+
+  /// <remarks/>
+  Addr,
+
+  /// <remarks/>
+  Ado,
+
+  /// <remarks/>
+  Adp,
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+public class NameType
+{
+
+  private string valueField;
+
+  /// <remarks/>
+  [System.Xml.Serialization.XmlTextAttribute()]
+  public string Value
+  {
+    get
+    {
+      return this.valueField;
+    }
+    set
+    {
+      this.valueField = value;
+    }
+  }
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+public class ECatCmdType
+{
+
+  private int cmdField;
+
+  private int adpField;
+
+  private int adoField;
+
+  /// <remarks/>
+  public int Cmd
+  {
+    get
+    {
+      return this.cmdField;
+    }
+    set
+    {
+      this.cmdField = value;
+    }
+  }
+
+  /// <remarks/>
+  public int Adp
+  {
+    get
+    {
+      return this.adpField;
+    }
+    set
+    {
+      this.adpField = value;
+    }
+  }
+
+  /// <remarks/>
+  public int Ado
+  {
+    get
+    {
+      return this.adoField;
+    }
+    set
+    {
+      this.adoField = value;
+    }
+  }
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.18020")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+public class VariableType
+{
+
+  private string nameField;
+
+  private string dataTypeField;
+
+  private int bitSizeField;
+
+  private int bitOffsField;
+
+  /// <remarks/>
+  public string Name
+  {
+    get
+    {
+      return this.nameField;
+    }
+    set
+    {
+      this.nameField = value;
+    }
+  }
+
+  /// <remarks/>
+  public string DataType
+  {
+    get
+    {
+      return this.dataTypeField;
+    }
+    set
+    {
+      this.dataTypeField = value;
+    }
+  }
+
+  /// <remarks/>
+  public int BitSize
+  {
+    get
+    {
+      return this.bitSizeField;
+    }
+    set
+    {
+      this.bitSizeField = value;
+    }
+  }
+
+  /// <remarks/>
+  public int BitOffs
+  {
+    get
+    {
+      return this.bitOffsField;
+    }
+    set
+    {
+      this.bitOffsField = value;
+    }
+  }
+}
