@@ -421,9 +421,9 @@ namespace EcatIFLib
             {
                 // These single-byte reads replace the 32-bit values from the block copy.
                 // Afterwards uiMasterState holds only the byte at offset 0 and uiRequestState only
-                // the byte at offset 1.
+                // the byte at offset 4, where TAG_RUNDATA puts it.
                 this.stRUN.uiMasterState = MelneRa.INtime.ntxReadRt1Byte(hHandle, 0);
-                this.stRUN.uiRequestState = MelneRa.INtime.ntxReadRt1Byte(hHandle, 1);
+                this.stRUN.uiRequestState = MelneRa.INtime.ntxReadRt1Byte(hHandle, 4);
                 byClear = MelneRa.INtime.ntxReadRt1Byte(hHandle, 303);
             }
             catch (MelneRa.INtimeException ex)
