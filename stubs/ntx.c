@@ -11,6 +11,8 @@
  * - Shared memory is plain memory of this process, so mapping gives its address.
  * - Handles fit in 16 bits. Calls that return a short give 1 on success and 0 on failure; every
  *   failure sets the status that ntxGetLastRtError gives to the failing thread.
+ * - It is linked with -z nodelete, since Mono closes native libraries at shutdown while the
+ *   master thread still runs.
  */
 #include <errno.h>
 #include <pthread.h>
