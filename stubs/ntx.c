@@ -74,7 +74,6 @@ _Static_assert(sizeof(MSG_IFAPI) == MSG_SIZE, "MSG_IFAPI layout");
 typedef struct
 {
 	int type;
-	int location;
 	int owner;            /* process whose directory catalogs it, 0 when not cataloged */
 	char name[32];
 	int root, master;     /* a node's root process and master process */
@@ -87,7 +86,7 @@ typedef struct
 
 typedef struct
 {
-	int location, process, report, mailbox, vin, vout;
+	int process, report, mailbox, vin, vout;
 } master;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
@@ -132,7 +131,7 @@ static object *get(int h, int type)
 	return objects[h];
 }
 
-static int create(int type, int location, int owner, const char *name, int size)
+static int create(int type, int owner, const char *name, int size)
 {
 	for (int i = 0; i < MAX_HANDLE; i++)
 	{
@@ -142,7 +141,6 @@ static int create(int type, int location, int owner, const char *name, int size)
 		{
 			object *o = calloc(1, sizeof *o);
 			o->type = type;
-			o->location = location;
 			o->owner = owner;
 			strncpy(o->name, name, sizeof o->name - 1);
 			o->size = size;
@@ -199,9 +197,8 @@ __attribute__((constructor)) static void start_nodes(void)
 	static const char *nodes[] = { "NodeA", "NodeB" };
 	for (int i = 0; i < 2; i++)
 	{
-		int loc = create(T_LOCATION, 0, 0, nodes[i], 0);
-		objects[loc]->location = loc;
-		objects[loc]->root = create(T_PROCESS, loc, 0, "", 0);
+		int loc = create(T_LOCATION, 0, nodes[i], 0);
+		objects[loc]->root = create(T_PROCESS, 0, "", 0);
 	}
 }
 
@@ -286,7 +283,7 @@ int ntxGetRtSize(int hObject)
 int ntxCreateRtMailbox(int hLoc, unsigned flags)
 {
 	pthread_mutex_lock(&lock);
-	int h = get(hLoc, T_LOCATION) ? create(T_MAILBOX, hLoc, 0, "", 0) : -1;
+	int h = get(hLoc, T_LOCATION) ? create(T_MAILBOX, 0, "", 0) : -1;
 	pthread_mutex_unlock(&lock);
 	return h;
 }
@@ -362,7 +359,7 @@ static void *run_master(void *arg)
 			case MSGID_EhOpen:
 				if (sem < 0)
 				{
-					create(T_SEMAPHORE, m->location, m->process, "SEM_ECATOPEN", 0);
+					create(T_SEMAPHORE, m->process, "SEM_ECATOPEN", 0);
 				}
 				break;
 			case MSGID_EhClose:
@@ -407,12 +404,11 @@ int ntxCreateRtProcess(int hLoc, const char *file, const char *arguments, void *
 	else if (loc)
 	{
 		master *m = calloc(1, sizeof *m);
-		m->location = hLoc;
-		m->process = create(T_PROCESS, hLoc, loc->root, "PRCS_RTECHDR", 0);
-		m->report = create(T_SHARED_MEMORY, hLoc, loc->root, "EH_REPORT", REPORT_SIZE);
-		m->mailbox = create(T_MAILBOX, hLoc, m->process, "MBD_EHAPI", 0);
-		m->vin = create(T_SHARED_MEMORY, hLoc, m->process, "MEM_VIOS_IN", VIOS_SIZE);
-		m->vout = create(T_SHARED_MEMORY, hLoc, m->process, "MEM_VIOS_OUT", VIOS_SIZE);
+		m->process = create(T_PROCESS, loc->root, "PRCS_RTECHDR", 0);
+		m->report = create(T_SHARED_MEMORY, loc->root, "EH_REPORT", REPORT_SIZE);
+		m->mailbox = create(T_MAILBOX, m->process, "MBD_EHAPI", 0);
+		m->vin = create(T_SHARED_MEMORY, m->process, "MEM_VIOS_IN", VIOS_SIZE);
+		m->vout = create(T_SHARED_MEMORY, m->process, "MEM_VIOS_OUT", VIOS_SIZE);
 		TAG_RUNDATA *run = (TAG_RUNDATA *)objects[m->report]->mem;
 		run->uiMasterState = STATE_INIT;
 		run->uiCyclicTime = 1000;
