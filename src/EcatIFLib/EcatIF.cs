@@ -503,7 +503,7 @@ namespace EcatIFLib
             }
 
             // 長さチェック
-            if (byValue.Count() < bitSize/8)
+            if (byValue.Count() < (bitSize + 7) / 8)
             {
                 return ERR_PARAM_ERROR;
             }
@@ -516,41 +516,41 @@ namespace EcatIFLib
 
             if (isBitData)
             {
-                // Read-modify-write over the bytes that cover the field, so neighbouring bits are
-                // kept. For example, bitSize 12 gives len 2. Bytes of tmp past len stay zero.
-                byte[] tmp = new byte[4];
-                UInt32 ui32value = 0;
-                UInt32 ui32mask = 0;
-                int len = (bitSize + 7) / 8;
+                // Read-modify-write over the bytes that cover the field from its bit within the
+                // first byte, so neighbouring bits are kept. For example, bitSize 12 at bit 0 gives
+                // len 2, and bitSize 3 at bit 7 gives len 2 too. Bytes of tmp past len stay zero.
+                byte[] tmp = new byte[8];
+                UInt64 ui64value = 0;
+                UInt64 ui64mask = 0;
+                int len = (bitSize + (bitOffset % 8) + 7) / 8;
                 Marshal.Copy(m_VoAddr + offset, tmp, 0, len);
-                ui32value = BitConverter.ToUInt32(tmp,0);
-                UInt32 ui32WriteValue = 0;
-                for (int i = 0; i < len; i++)
+                ui64value = BitConverter.ToUInt64(tmp,0);
+                UInt64 ui64WriteValue = 0;
+                for (int i = 0; i < (bitSize + 7) / 8; i++)
                 {
                     // byValue is packed little-endian: byValue[0] goes to the lowest byte.
-                    ui32WriteValue |= (UInt32)byValue[i] << (i * 8);
+                    ui64WriteValue |= (UInt64)byValue[i] << (i * 8);
                 }
-                // A C# int shift uses only the low 5 bits of the count, so (1 << 32) equals 1 and
-                // the general mask would become 0. A width of 32 therefore takes its own branch.
+                // A width of 32 takes its own branch, with the whole 32-bit mask written out.
                 if (32 == bitSize) // 1Byteシフトでエラー回避
                 {
-                    ui32mask = (UInt32)0xFFFFFFFF << (int)(bitOffset % 8);
+                    ui64mask = (UInt64)0xFFFFFFFF << (int)(bitOffset % 8);
                 }
                 else
                 {
                     // Example: bitSize 3 and bitOffset 21 give mask 0b111 << 5 = 0xE0. The value
                     // is also cut to its low 3 bits.
-                    ui32mask = (UInt32)(1 << bitSize) - 1;
-                    ui32mask = ui32mask << (int)(bitOffset % 8);
-                    ui32WriteValue = ui32WriteValue & (UInt32)((1 << bitSize) - 1);
+                    ui64mask = ((UInt64)1 << bitSize) - 1;
+                    ui64mask = ui64mask << (int)(bitOffset % 8);
+                    ui64WriteValue = ui64WriteValue & (((UInt64)1 << bitSize) - 1);
                 }
 
                 // Example: old byte 0xFF with value 2 in that field gives (0xFF & ~0xE0) | (2 <<
                 // 5) = 0x1F | 0x40 = 0x5F.
-                ui32value = ((ui32value & (~ui32mask)) | (ui32WriteValue << (int)(bitOffset % 8)));
-                // Only len bytes are written back, so bytes past the field's byte count are never
+                ui64value = ((ui64value & (~ui64mask)) | (ui64WriteValue << (int)(bitOffset % 8)));
+                // Only len bytes are written back, so bytes past the field's last byte are never
                 // touched.
-                Marshal.Copy(BitConverter.GetBytes(ui32value), 0, m_VoAddr + offset,  len);
+                Marshal.Copy(BitConverter.GetBytes(ui64value), 0, m_VoAddr + offset,  len);
             }
             else
             {
@@ -668,7 +668,7 @@ namespace EcatIFLib
                 // Lookup時に、マップされているか確認
                 if (Segment != Seg)
                 {
-                    MelneRa.NTX.ntxUnmapRtSharedMemory(Segment);
+                    MelneRa.NTX.ntxUnmapRtSharedMemory(Seg);
                     // Zeroing BaseAddress forces the block below to map the changed segment again.
                     BaseAddress = IntPtr.Zero;
                 }

@@ -119,8 +119,9 @@ namespace EcatConsole.Tests
             Assert.Equal(EcatIF.ECAT_OK, ecat.WriteViosOutMemory(true, 3, 21, new byte[] { 2 }));
             Assert.Equal(EcatIF.ECAT_OK, ecat.WriteViosOutMemory(false, 1, 33, new byte[] { 1 }));
             Assert.Equal(EcatIF.ECAT_OK, ecat.WriteViosOutMemory(false, 16, 40, new byte[] { 0x34, 0x12 }));
+            Assert.Equal(EcatIF.ECAT_OK, ecat.WriteViosOutMemory(true, 3, 55, new byte[] { 7 }));
             Assert.Equal(EcatIF.ECAT_OK, ecat.ReadViosInOutMemory(Node));
-            Assert.Equal(new byte[] { 0xAA, 0x5F, 0xBB, 0x02, 0x34, 0x12 }, ecat.m_VoBuff.Skip(1).Take(6));
+            Assert.Equal(new byte[] { 0xAA, 0x5F, 0xBB, 0x02, 0x34, 0x92, 0x03 }, ecat.m_VoBuff.Skip(1).Take(7));
 
             Request(EcatIF.MSGID_EhRqState, 8);
             for (int i = 0; i < 100 && !ecat.m_ViBuff.Skip(1).Take(6).SequenceEqual(ecat.m_VoBuff.Skip(1).Take(6)); i++)
