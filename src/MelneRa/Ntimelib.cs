@@ -59,7 +59,7 @@ namespace MelneRa
 		public static extern short ntxFreeRtMemory(int hObject);
 
 		[DllImport("NTX.dll", CallingConvention = CallingConvention.Cdecl)]
-		public static extern string ntxGetRtErrorName(short Status);
+		public static extern IntPtr ntxGetRtErrorName(short Status);
 
         /// <summary>
         /// The mailbox create and delete calls come from NTXEXT.dll, while the others come from
