@@ -492,7 +492,7 @@ namespace EcatIFLib
             // mapped it first. bitOffset counts bits from the segment base.
             int offset = 0;
 
-            if (IntPtr.Zero == (IntPtr)m_VoAddr)
+            if (IntPtr.Zero == m_VoAddr)
             {
                 return ERR_LOOKUP_MEMORY;
             }
@@ -534,20 +534,20 @@ namespace EcatIFLib
                 // A width of 32 takes its own branch, with the whole 32-bit mask written out.
                 if (32 == bitSize) // 1Byteシフトでエラー回避
                 {
-                    ui64mask = (UInt64)0xFFFFFFFF << (int)(bitOffset % 8);
+                    ui64mask = (UInt64)0xFFFFFFFF << (bitOffset % 8);
                 }
                 else
                 {
                     // Example: bitSize 3 and bitOffset 21 give mask 0b111 << 5 = 0xE0. The value
                     // is also cut to its low 3 bits.
                     ui64mask = ((UInt64)1 << bitSize) - 1;
-                    ui64mask = ui64mask << (int)(bitOffset % 8);
+                    ui64mask = ui64mask << (bitOffset % 8);
                     ui64WriteValue = ui64WriteValue & (((UInt64)1 << bitSize) - 1);
                 }
 
                 // Example: old byte 0xFF with value 2 in that field gives (0xFF & ~0xE0) | (2 <<
                 // 5) = 0x1F | 0x40 = 0x5F.
-                ui64value = ((ui64value & (~ui64mask)) | (ui64WriteValue << (int)(bitOffset % 8)));
+                ui64value = ((ui64value & (~ui64mask)) | (ui64WriteValue << (bitOffset % 8)));
                 // Only len bytes are written back, so bytes past the field's last byte are never
                 // touched.
                 Marshal.Copy(BitConverter.GetBytes(ui64value), 0, m_VoAddr + offset,  len);
@@ -562,7 +562,7 @@ namespace EcatIFLib
                         byte[] tmp = new byte[1];
                         Marshal.Copy(m_VoAddr + offset, tmp, 0, 1);
                         int value = tmp[0];
-                        int mask = (int)0x01 << (int)(bitOffset % 8);
+                        int mask = 0x01 << (bitOffset % 8);
                         // Any non-zero first byte sets the bit; only 0 clears it.
                         if (0 == byValue[0])
                         {
