@@ -224,7 +224,7 @@ namespace EcatIFLib
             // Pinned so AddrOfPinnedObject stays valid for PtrToStructure after each read.
             pPtr = GCHandle.Alloc(byBuffer, GCHandleType.Pinned);
             byClear = 0;
-            hRespMBD = -1;
+            hRespMBD = MelneRa.INtime.NTX_BAD_NTXHANDLE;
         }
 
         #endregion
@@ -253,7 +253,7 @@ namespace EcatIFLib
             }
             try
             {
-                hRespMBD = MelneRa.NTX.ntxCreateRtMailbox(hNode, 32);
+                hRespMBD = MelneRa.NTX.ntxCreateRtMailbox(hNode, MelneRa.INtime.NTX_DATA_MAILBOX);
             }
             catch (MelneRa.INtimeException ex)
             {
@@ -275,7 +275,7 @@ namespace EcatIFLib
         public int Delete()
         {
             // Returns ECAT_OK without any call when no mailbox was created.
-            if (hRespMBD != (-1))
+            if (hRespMBD != MelneRa.INtime.NTX_BAD_NTXHANDLE)
             {
                 try
                 {
@@ -678,7 +678,7 @@ namespace EcatIFLib
                 {
                     // MemorySize is read only when mapping. A reused mapping keeps the size found
                     // earlier.
-                    BaseAddress = MelneRa.NTX.ntxMapRtSharedMemoryEx(Segment, 65536u);
+                    BaseAddress = MelneRa.NTX.ntxMapRtSharedMemoryEx(Segment, MelneRa.INtime.NTX_MAP_UNALIGNED);
                     // メモリのサイズを確認する
                     MemorySize = MelneRa.NTX.ntxGetRtSize(Segment);
                 }
@@ -778,8 +778,9 @@ namespace EcatIFLib
                 return ERR_MBD_EHAPI_NOTFOUND;
             }
 
-            // The reply mailbox is rebuilt whenever ntxGetType does not report 3 for hRespMBD.
-            if (3 != MelneRa.NTX.ntxGetType(hRespMBD))// 回答用MBDは毎回削除されてしまうので削除時に作成する事にした
+            // The reply mailbox is rebuilt whenever ntxGetType does not report NTX_TYPE_MAILBOX for
+            // hRespMBD.
+            if (MelneRa.INtime.NTX_TYPE_MAILBOX != MelneRa.NTX.ntxGetType(hRespMBD))// 回答用MBDは毎回削除されてしまうので削除時に作成する事にした
             {
                 int iRet;
                 iRet = Create(strNode);
