@@ -782,9 +782,7 @@ namespace EcatIFLib
             // hRespMBD.
             if (MelneRa.INtime.NTX_TYPE_MAILBOX != MelneRa.NTX.ntxGetType(hRespMBD))// 回答用MBDは毎回削除されてしまうので削除時に作成する事にした
             {
-                int iRet;
-                iRet = Create(strNode);
-                if (ECAT_OK != iRet)
+                if (ECAT_OK != Create(strNode))
                 {
                     return ERR_MBD_EHAPI_CREATE;
                 }
